@@ -3,15 +3,6 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using Sirenix.OdinInspector;
 using System.Collections;
 
-/// <summary>
-/// Objects that snapshot and restore their state when a checkpoint is saved or reloaded.
-/// </summary>
-public interface ICheckpointSaver
-{
-    void SaveState();
-    void LoadState();
-}
-
 [RequireComponent(typeof(PlayerMover))]
 public class Player : MonoBehaviour, ICheckpointSaver
 {

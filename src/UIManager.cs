@@ -151,7 +151,7 @@ public class UIManager : MonoBehaviour {
 		// typeIndex + 1.
 		if (current.typeIndex + 1 >= levels.Count) {
 			state += NO_NEXT;
-		} else if (requireNextToBeUnlocked && levels[current.typeIndex + 1].UserCompletion.ToUnlockState() == UnlockState.NotUnlocked) {
+		} else if (requireNextToBeUnlocked && levels[current.typeIndex + 1].UserCompletion.ToUnlockState() == Level.UnlockState.Locked) {
 			state += NOT_UNLOCKED;
 		}
 		switch (state) {
