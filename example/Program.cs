@@ -15,7 +15,8 @@ public static class Program
 
     public static int Main()
     {
-        Application.quitting += () => quit = true;
+        Action onQuit = () => quit = true;
+        Application.quitting += onQuit;
         Scenes.Register();
         SceneManager.LoadScene(0);
         Settle();
@@ -28,6 +29,8 @@ public static class Program
             if (line == "quit") break;
             Console.WriteLine(Run(line) ?? Status());
         }
+        Application.quitting -= onQuit;
+        quit = false;
         return 0;
     }
 

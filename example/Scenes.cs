@@ -200,7 +200,7 @@ public static class Scenes
                     teleporter = tile.GetComponent<TeleporterTile>() ?? teleporter;
                 }
             }
-        if (teleporter != null) teleporter.destination = teleporterExit.transform;
+        if (teleporter != null) teleporter.destination = teleporterExit?.transform;
         if (map.Contains('T')) {
             Room("Room A", 0, 5, rows.Length);
             Room("Room B", 6, rows[0].Length, rows.Length);

@@ -181,6 +181,7 @@ public class PlayerMover : MonoBehaviour
                     MovingDirection = Direction.None;
 
                     impactTimer = impactInputBreakDuration;
+                    waitingForIdleInput = true;
                     while (true) {
                         impactTimer -= Time.deltaTime;
 

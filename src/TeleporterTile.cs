@@ -30,7 +30,7 @@ public class TeleporterTile : PlayerResponder {
 	}
 
 	public override void OnPlayerEnter(){
-		if(deactivatedUntilLeave) return;
+		if(destination == null || deactivatedUntilLeave) return;
 
 		base.OnPlayerEnter();
 		

@@ -15,6 +15,18 @@ public static class Game
     /// <summary>Forgets everything, registers the scenes (Level 1 may get another map) and loads the main menu.</summary>
     public static void Start(string level1 = Scenes.LEVEL_1, string saveFolder = null)
     {
+        Reset(saveFolder);
+        Scenes.Register(level1);
+        SceneManager.LoadScene(0);
+        Program.Settle();
+    }
+
+    /// <summary>Starts again on the same save folder, as a second run of the program.</summary>
+    public static void Restart() => Start(Scenes.LEVEL_1, SaveFolder);
+
+    /// <summary>Forgets every object, scene and static state of the game, and picks the save folder.</summary>
+    public static void Reset(string saveFolder = null)
+    {
         Engine.Reset();
         Level.levels = new List<Level>();
         SecretManager.secrets = null;
@@ -23,9 +35,21 @@ public static class Game
         LevelManager.playerDied = LevelManager.assistUsed = false;
         SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dashproject-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable(Application.DataPathVariable, SaveFolder);
-        Scenes.Register(level1);
-        SceneManager.LoadScene(0);
-        Program.Settle();
+    }
+
+    /// <summary>What the game printed while the action ran.</summary>
+    public static string Output(Action action)
+    {
+        var old = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try { action(); } finally { Console.SetOut(old); }
+        return writer.ToString();
+    }
+
+    public static void Frames(float seconds)
+    {
+        for (int i = 0; i < seconds / Engine.frameStep; i++) Engine.Frame();
     }
 
     /// <summary>Loads a scene into Gameplay as a level button does.</summary>
