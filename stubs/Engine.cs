@@ -63,7 +63,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = frameStep;
             Time.deltaTime = frameStep * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += frameStep;
             Input.BeginFrame();
 
             foreach (var b in Behaviours()) {

@@ -24,7 +24,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
     }

@@ -68,8 +68,6 @@ namespace UnityEngine
             Serialization.FillDefaults(so, 0);
             return so;
         }
-
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 
     public class GameObject : Object
@@ -81,8 +79,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public Transform transform { get; internal set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {

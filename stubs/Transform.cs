@@ -24,12 +24,6 @@ namespace UnityEngine
             set => localPosition = _parent == null ? value : value - _parent.position;
         }
 
-        public Quaternion localRotation { get => rotation; set => rotation = value; }
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             var world = position;
