@@ -26,7 +26,7 @@ public class AchievementManager : MonoBehaviour
         }
     }
 
-    public HashSet<string> unlocked = new HashSet<string>();
+    private readonly HashSet<string> unlocked = new HashSet<string>();
 
     public void EvaluateLevelCompletion()
     {

@@ -13,7 +13,7 @@ public class LevelButton : MonoBehaviour
     public Button button;
     public TextMeshProUGUI label;
 
-    public Level level {
+    private Level level {
         get {
             return Level.GetByBuildIndex(levelBuildIndex);
         }
