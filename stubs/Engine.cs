@@ -100,10 +100,7 @@ namespace UnityEngine
         {
             if (o is null || o.destroyed) return;
             if (o is Component c && !(o is Transform)) {
-                if (c is Behaviour b && b.awoken) {
-                    if (b.isActiveAndEnabled) Messages.Send(b, "OnDisable");
-                    Messages.Send(b, "OnDestroy");
-                }
+                if (c is Behaviour b) SendDestroyMessages(b);
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
                 return;
@@ -112,10 +109,7 @@ namespace UnityEngine
             if (go == null) { o.destroyed = true; return; }
             var all = Hierarchy(go).ToList();
             foreach (var g in all)
-                foreach (var b in g.components.OfType<Behaviour>().Where(b => b.awoken).ToList()) {
-                    if (b.isActiveAndEnabled) Messages.Send(b, "OnDisable");
-                    Messages.Send(b, "OnDestroy");
-                }
+                foreach (var b in g.components.OfType<Behaviour>().ToList()) SendDestroyMessages(b);
             go.transform.SetParent(null);
             foreach (var g in all) {
                 g.destroyed = true;
@@ -123,6 +117,13 @@ namespace UnityEngine
                 foreach (var c2 in g.components) c2.destroyed = true;
                 objects.Remove(g);
             }
+        }
+
+        private static void SendDestroyMessages(Behaviour b)
+        {
+            if (!b.awoken) return;
+            if (b.isActiveAndEnabled) Messages.Send(b, "OnDisable");
+            Messages.Send(b, "OnDestroy");
         }
 
         /// <summary>Forgets every object, scene and input state, for a fresh start in the same process.</summary>
