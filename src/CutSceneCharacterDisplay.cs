@@ -88,6 +88,8 @@ public class CutSceneCharacterDisplay : MonoBehaviour {
 				}
 			}
 		}else if (action.task == ActionTask.ColorSprite) {
+			// A fade still running would keep writing its own colors over this one.
+			StopAllCoroutines ();
 			// A duration of zero sets the gradient's end color at once, which also avoids dividing
 			// by zero in ColorGradient.
 			if (action.gradientLerpDuration == 0) {
@@ -164,6 +166,7 @@ public class CutSceneCharacterDisplay : MonoBehaviour {
 	}
 
 	public void Clear(){
+		StopAllCoroutines ();
 		DisplayText (string.Empty);
 		DisplayName (string.Empty);
 		DisplaySprite (owner.fallbackSprite);

@@ -60,6 +60,28 @@ public class ShowTests
     }
 
     [Fact]
+    public void ANewColorOrAResetStopsTheRunningFade()
+    {
+        Game.Start();
+        Game.Do("click Cutscene");
+        var scene = Game.Find<CutScene>("Cut Scene");
+        var image = Game.Find<Image>("Background Image");
+        var fadeIn = scene.cutsceneSequence[0][1];
+        var black = fadeIn;
+        black.gradientLerpDuration = 0;
+        black.colorGradient = new Gradient();
+        black.colorGradient.SetKeys(new[] { new GradientColorKey(Color.black, 0) }, new[] { new GradientAlphaKey(1, 0) });
+        scene.background.ApplyAction(black);
+        Game.Frames(0.1f);
+        Assert.True(image.color == Color.black);
+
+        scene.background.ApplyAction(fadeIn);
+        scene.background.ApplyAction(new CutSceneAction { task = ActionTask.Reset });
+        Game.Frames(0.1f);
+        Assert.True(image.color == Color.white);
+    }
+
+    [Fact]
     public void LoopingCutSceneStartsOver()
     {
         Game.Start();
