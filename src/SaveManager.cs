@@ -218,6 +218,7 @@ public class SaveManager : MonoBehaviour
 		// A second SaveManager loaded with a later scene destroys itself, so the first instance
 		// keeps the open files.
 		if (_singleton == null || _singleton == this) {
+			_singleton = this;
 			// Save files.
 			iniConfigData = new IniFile(configFileName);
 			iniSaveData = new IniFile(saveFileName);

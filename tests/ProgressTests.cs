@@ -54,6 +54,17 @@ public class ProgressTests
     }
 
     [Fact]
+    public void ASecondSaveManagerDestroysItselfBeforeInstanceIsRead()
+    {
+        Game.Reset();
+        var first = new GameObject("Save Manager").AddComponent<SaveManager>();
+        var second = new GameObject("Save Manager").AddComponent<SaveManager>();
+        Engine.Frame();
+        Assert.True(second == null);
+        Assert.Same(first, SaveManager.Instance);
+    }
+
+    [Fact]
     public void SecretIsSavedAndIsTakenAlreadyOnTheNextStart()
     {
         Game.Start();
