@@ -80,7 +80,7 @@ public class SecretsMenuUI : MonoBehaviour
 		if (secretID >= SecretDefinitions.Instance.secrets.Count) {
 			SetDefaultPanel();
 			return;
-		} else if (secretID < 0 && _shownTab > 0) {
+		} else if (secretID < 0 && _shownTab >= 0) {
 			SetDefaultPanel();
 			return;
 		} else if (secretID >= 0 && _shownTab < 0) {

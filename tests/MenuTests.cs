@@ -161,6 +161,9 @@ public class MenuTests
         Assert.NotEqual("Someone drew these walls long ago, and left a way through.", Text("Minor Text"));
         Game.Do("jump");
         Assert.Equal("Someone drew these walls long ago, and left a way through.", Text("Minor Text"));
+        var menu = Game.Find<SecretsMenuUI>("Secrets Menu");
+        menu.SetTab(-1);
+        Assert.False(menu.secretDisplayPanel.activeSelf);
     }
 
     [Fact]
