@@ -11,10 +11,10 @@ public static class LevelTypeExtension {
     }
     
     /// <summary>
-    /// True when t has no bits outside flags.
+    /// True when none of the bits in flags is set on t.
     /// </summary>
     public static bool DoesntHave(this LevelType t, LevelType flags) {
-        return ((t & ~(flags )) == 0);
+        return ((t & flags) == 0);
     }
     
     public static LevelType Set(this LevelType t, LevelType flags) {

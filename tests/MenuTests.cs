@@ -134,6 +134,8 @@ public class MenuTests
         Game.Start();
         LevelManager.Instance.AssistMode = true;
         Game.Play(4);
+        Assert.False(UIManager.currentLevel.type.DoesntHave(LevelType.Challenge));
+        Assert.True(UIManager.currentLevel.type.DoesntHave(LevelType.Campaign));
         Assert.False(LevelManager.Instance.AssistMode);
         Game.Do("toggle Assist");
         Assert.False(LevelManager.Instance.AssistMode);
