@@ -24,7 +24,8 @@ public class CheckpointTileVisuals : MonoBehaviour {
     public AudioClip checkpointPlayerRespawns;
 
     /// <summary>
-    /// A missing parent tile disables this object, so the subscriptions below are never reached.
+    /// A missing parent tile disables this object, and OnEnable and OnDisable then skip the
+    /// subscriptions.
     /// </summary>
     void Initalize() {
 
@@ -48,6 +49,7 @@ public class CheckpointTileVisuals : MonoBehaviour {
         if (_init == false) {
             Initalize();
         }
+        if (owner == null) { return; }
 
         owner.onActivated += OnCheckpointActivated;
         owner.onPlayerRespawn += OnCheckpointRespawnsPlayer;
@@ -60,6 +62,7 @@ public class CheckpointTileVisuals : MonoBehaviour {
         if (_init == false) {
             Initalize();
         }
+        if (owner == null) { return; }
 
         owner.onActivated -= OnCheckpointActivated;
         owner.onPlayerRespawn -= OnCheckpointRespawnsPlayer;
