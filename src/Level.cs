@@ -138,7 +138,7 @@ public class Level {
 
         if (_init) { return; } 
 
-        if (sceneBuildIndex < 0 || sceneBuildIndex > SceneManager.sceneCountInBuildSettings) {
+        if (sceneBuildIndex < 0 || sceneBuildIndex >= SceneManager.sceneCountInBuildSettings) {
             UnityEngine.Debug.LogError($"Level scene build index with ID {sceneBuildIndex} is not valid!");
             return;
         }
