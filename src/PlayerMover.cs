@@ -188,6 +188,7 @@ public class PlayerMover : MonoBehaviour
                         // Coroutine waits out the input break frame by frame, then marks the
                         // player idle.
                         if (impactTimer > 0f) {
+                            CheckPlayerResponders(new Vector2(transform.position.x, transform.position.y), collider.size);
                             yield return null;
                         } else {
                             movingProgress = 1f;
