@@ -45,9 +45,8 @@ public class SecretManager : MonoBehaviour {
         // All unlock flags are packed into one int, bit i for secret i, so only 32 secrets fit.
         int secretBits = SaveManager.Instance.iniSaveData.GetInt(SecretManager.SAVEFILE_KEY, 0);
 
-        // An absent or zero save starts every secret locked. A negative value, which has the top
-        // bit set, is treated the same way.
-        if(secretBits <= 0) {
+        // An absent or zero save starts every secret locked. A negative value has secret 31 set.
+        if(secretBits == 0) {
             secrets = new List<bool>();
 
             for (int i = 0; i < SecretDefinitions.Instance.Count; i++) {
