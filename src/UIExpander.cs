@@ -93,9 +93,10 @@ public class UIExpander : MonoBehaviour {
 	}
 
 	void Start() {
-		// Only the position is set here, so t starts at 0 and a panel that begins visible runs one
-		// update from hidden to shown.
+		// ShowImmediately puts t next to its end, so the first update snaps the position and child
+		// activity to the starting state instead of sliding there.
 		transform.localPosition = (visible) ? shownPosition : hiddenPosition;
+		ShowImmediately (visible);
 	}
 
 	float targetT {
