@@ -9,8 +9,7 @@ public class VersionDisplay : MonoBehaviour
     void Awake()
     {
         TextMeshProUGUI text = GetComponent<TextMeshProUGUI>();
-        // The label reads "Ver 1.2" with an optional "DEMO " prefix; the Major and Minor arguments
-        // are not part of the output.
-        text.text = string.Format("{0}Ver 1.2", (UIManager.IsDemo ? DEMO_TEXT : string.Empty), UIManager.Version.Major, UIManager.Version.Minor);
+        // The label reads "Ver Major.Minor" with an optional "DEMO " prefix.
+        text.text = string.Format("{0}Ver {1}.{2}", (UIManager.IsDemo ? DEMO_TEXT : string.Empty), UIManager.Version.Major, UIManager.Version.Minor);
     }
 }

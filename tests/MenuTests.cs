@@ -172,7 +172,7 @@ public class MenuTests
     public void SmallUI()
     {
         Game.Start();
-        Assert.Equal("Ver 1.2", Text("Version"));
+        Assert.Equal("Ver 1.0", Text("Version"));
         Game.Play(2);
         var element = new GameObject("Menu Only").AddComponent<SettingsElement>();
         element.enableInGame = false;
