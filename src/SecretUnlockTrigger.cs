@@ -52,6 +52,7 @@ public class SecretUnlockTrigger : PickupTile {
 			pickedUp = hadSecretAtStart;
             save_pickedUp = hadSecretAtStart;
 			_triggerState = (hadSecretAtStart) ? TriggerState.Unlocked : TriggerState.Locked;
+            save_triggerState = _triggerState;
 			spr.color = (triggerState == TriggerState.Locked) ? secretLockedTint : secretUnlockedTint;
 
 		} else {
