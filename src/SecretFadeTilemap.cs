@@ -29,8 +29,9 @@ public class SecretFadeTilemap : MonoBehaviour, ICheckpointSaver {
 		StartCoroutine(FadeCoroutine());
 
 		// direction true means fading toward the end of the gradient, which a solid start does not
-		// do.
+		// do. t starts at that end too, so nothing fades at the start.
 		direction = !startSolid;
+		t = target;
         tilemap.TintColor = fadeAlpha.Evaluate(direction ? 1 : 0);
 
 		DoorKeyManager.AddKeyEvent(keyID,
