@@ -95,8 +95,8 @@ public class LevelManager : MonoBehaviour {
 
         if (LevelDefinitions.Instance == null) { return; }
 
-        foreach (var levenDefState in LevelDefinitions.Instance.levels) {
-            levenDefState.Initalize();
+        foreach (var level in LevelDefinitions.Instance.levels) {
+            level.Initalize();
         }
 
         var query = from lvl in Level.levels

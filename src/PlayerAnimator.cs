@@ -76,9 +76,9 @@ public class PlayerAnimator : MonoBehaviour
             Direction checkLeftRight = floorDirection.Rotate(true);
             // True when moving in the floor direction rotated one way; both the sprite and the
             // effect are mirrored to match.
-            bool flipY = (moveDirection == checkLeftRight);
-            playerSprRenderer.flipX = flipY;
-            o.transform.localScale = new Vector3((flipY ? -1 : 1), 1, 1);
+            bool flipX = (moveDirection == checkLeftRight);
+            playerSprRenderer.flipX = flipX;
+            o.transform.localScale = new Vector3((flipX ? -1 : 1), 1, 1);
         }
     }
 

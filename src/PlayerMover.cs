@@ -495,8 +495,8 @@ public class PlayerMover : MonoBehaviour
         }
 
         // Deactivate close teleporters.
-        List<TeleporterTile> closeTelepaths = CheckForTeleporter();
-        foreach (TeleporterTile tele in closeTelepaths) {
+        List<TeleporterTile> closeTeleporters = CheckForTeleporter();
+        foreach (TeleporterTile tele in closeTeleporters) {
             // Teleporters that fire on contact are disabled until the player leaves, so arriving
             // on one does not send the player straight back.
             if (!tele.requireUse) {

@@ -144,26 +144,26 @@ public class SaveManager : MonoBehaviour
 				break;
 			}
 
-		var bytes_I_NEED = new byte[4];
+		var secretBytes = new byte[4];
 
 		int k = 0;
 		for (int i = 0; i < 4; i++)
 		{
-			var tmp_BITS = new bool[8];
+			var byteBits = new bool[8];
 			for (int j = 0; j < 8; j++)
 			{
-				tmp_BITS[j] = secrets[k];
+				byteBits[j] = secrets[k];
 				k++;
 			}
 			// Reversing puts secret 8*i+j at bit j of byte i, e.g. secrets 0 and 9 set give bytes
 			// 01 02 00 00.
-			tmp_BITS = tmp_BITS.Reverse().ToArray();
+			byteBits = byteBits.Reverse().ToArray();
 
-			bytes_I_NEED[i] = BitsToByte(tmp_BITS);
+			secretBytes[i] = BitsToByte(byteBits);
 		}
 		// BitConverter uses machine byte order; on little-endian, 01 02 00 00 reads as 0x0201 =
 		// 513, so secret n is bit n and secret 31 makes the value negative.
-		return BitConverter.ToInt32(bytes_I_NEED, 0);
+		return BitConverter.ToInt32(secretBytes, 0);
 	}
 
 	private static byte BitsToByte(bool[] bits)
