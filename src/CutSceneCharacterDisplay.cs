@@ -140,10 +140,8 @@ public class CutSceneCharacterDisplay : MonoBehaviour {
 		}
 	}
 
-	IEnumerator ColorGradient(float timer, Gradient colors){
+	IEnumerator ColorGradient(float endTime, Gradient gradient){
 		float t = 0;
-		float endTime = timer;
-		Gradient gradient = colors;
 
 		// Skip stops the fade early, and the loop below still sets the final color.
 		while (!_skipAnimations && t < endTime) {

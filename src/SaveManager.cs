@@ -191,7 +191,7 @@ public class SaveManager : MonoBehaviour
 	{
 		snapValue = Mathf.Abs(snapValue);
 		// A zero snap returns 0 instead of dividing by zero; e.g. CeilTo(7, -3) is 9.
-		return snapValue == 0 ? 0 : snapValue * Mathf.CeilToInt((float)val / (float)snapValue);
+		return snapValue == 0 ? 0 : snapValue * Mathf.CeilToInt((float)val / snapValue);
 	}
 
 	// Self explanatory, right? Used for debugging.
