@@ -62,8 +62,7 @@ public class MusicManager : MonoBehaviour
             return;
         }
 
-        // The path string matches RESOURCE_LOCATION on MusicsResource; both must stay equal.
-        music = Resources.Load<MusicsResource>("DashProject Music");
+        music = Resources.Load<MusicsResource>(MusicsResource.RESOURCE_LOCATION);
         if (music == null) {
             Debug.LogError("Music Resources could not be found within a resources folder!");
             // Pauses the editor so the missing asset is noticed; execution still continues to

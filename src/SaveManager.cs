@@ -93,7 +93,7 @@ public class SaveManager : MonoBehaviour
 		// that follows.
 		SaveLevelsData();
 
-		iniSaveData.SetString("Secrets", ConvertSecretProgression().ToString());
+		iniSaveData.SetString(SecretManager.SAVEFILE_KEY, ConvertSecretProgression().ToString());
 
 		iniSaveData.Save(saveFileName);
 		
@@ -124,7 +124,7 @@ public class SaveManager : MonoBehaviour
 		}
 
 		// Convert the build to string and save. The ushort is also casted to a char before being converted to a string.
-		iniSaveData.SetString( "PROGRESS",  Convert.ToChar(checkSum) + keyBuilder.ToString() );
+		iniSaveData.SetString( Level.SAVEFILE_KEY,  Convert.ToChar(checkSum) + keyBuilder.ToString() );
 
 		// And thus the string key for saving is built:
 		// a single character holding the checksum of all the added level characters, followed by...

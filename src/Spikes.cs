@@ -11,7 +11,7 @@ public class Spikes : ImpactResponder {
     void Start () {
 		BoxCollider2D col = GetComponent<BoxCollider2D>();
 		// This is later overwritten by the computed size.
-		col.size = Vector2.one * 0.9f;
+		col.size = Vector2.one * SIZE_BASE;
 
 		int xTotal = 0;
 		int yTotal = 0;
