@@ -28,13 +28,13 @@ public class LevelEndEffect : MonoBehaviour {
 
     private void PlayVictoryParticles(MenuState state) {
         if (state == MenuState.GameWin) {
-            foreach (var epr in endParticles) {
+            foreach (var particle in endParticles) {
                 if (leaveScorchMark) {
                     // Particles are detached so that, with a scorch mark, they keep playing where
                     // the end trigger is swapped to the scorch sprite.
-                    epr.transform.SetParent(null);
+                    particle.transform.SetParent(null);
                 }
-                epr.Play();
+                particle.Play();
             }
 
             var coll = GetComponent<Collider2D>();

@@ -71,14 +71,14 @@ public class PlayerAnimator : MonoBehaviour
         if (moveDirection == floorDirection.Invert()) {
             Instantiate(prefabMoveUpwardEffect, transform.position, floorDirection.Rotation(), effectContainer);
         } else {
-            GameObject o = Instantiate(prefabMoveForwardEffect, transform.position, floorDirection.Rotation(), effectContainer);
+            GameObject effect = Instantiate(prefabMoveForwardEffect, transform.position, floorDirection.Rotation(), effectContainer);
 
             Direction checkLeftRight = floorDirection.Rotate(true);
             // True when moving in the floor direction rotated one way; both the sprite and the
             // effect are mirrored to match.
             bool flipX = (moveDirection == checkLeftRight);
             playerSprRenderer.flipX = flipX;
-            o.transform.localScale = new Vector3((flipX ? -1 : 1), 1, 1);
+            effect.transform.localScale = new Vector3((flipX ? -1 : 1), 1, 1);
         }
     }
 

@@ -341,12 +341,12 @@ public class UIManager : MonoBehaviour {
 		if (Instance.eventSys == null) {
 			GameObject[] roots = inScene.GetRootGameObjects ();
 			foreach (GameObject root in roots) {
-				EventSystem temp = root.GetComponentInChildren<EventSystem> (includeInactive: true); 
-				if (temp != null) {
+				EventSystem sceneEventSystem = root.GetComponentInChildren<EventSystem> (includeInactive: true); 
+				if (sceneEventSystem != null) {
 					// A newly found event system starts disabled; the transition code above
 					// enables it.
-					temp.enabled = false;
-					return temp;
+					sceneEventSystem.enabled = false;
+					return sceneEventSystem;
 				}
 			}
 			Debug.LogError ("Cannot find an event system in this new scene!");
